@@ -4,31 +4,28 @@ using System.Text.Json.Serialization;
 namespace Prilerex.Core;
 
 /// <summary>The signed-in account owns sync and membership state.</summary>
-public sealed record AccountUser(Guid Id, string Email, DateTimeOffset CreatedAt);
-
-/// <summary>Self-service credentials. No diagnostic or case data is included.</summary>
-public sealed record AccountCredentials(string Email, string Password);
-
-/// <summary>Profile mutation (email and/or password) for the signed-in account.</summary>
-public sealed record AccountProfileUpdate(string Email, string CurrentPassword);
+public sealed partial record AccountUser
+{
+    public DateTimeOffset CreatedAt { get; init; }
+}
 
 /// <summary>Password-only change for the signed-in account.</summary>
-public sealed record AccountPasswordChange(string CurrentPassword, string NewPassword);
+public sealed partial record AccountPasswordChange(string CurrentPassword, string NewPassword);
 
 /// <summary>Account closure intent; <c>ClosureConfirm</c> must be <c>"DELETE"</c>.</summary>
-public sealed record AccountClosureRequest(string CurrentPassword, string ClosureConfirm);
+public sealed partial record AccountClosureRequest(string CurrentPassword, string ClosureConfirm);
 
 /// <summary>Anonymous reset request by email.</summary>
-public sealed record AccountPasswordResetRequest(string Email);
+public sealed partial record AccountPasswordResetRequest(string Email);
 
 /// <summary>Self-serve reset using the client-held raw token.</summary>
-public sealed record AccountPasswordResetConfirm(string Email, string Token, string NewPassword);
+public sealed partial record AccountPasswordResetConfirm(string Email, string Token, string NewPassword);
 
 /// <summary>Self-serve verification using the client-held raw token.</summary>
-public sealed record AccountEmailVerificationConfirm(string Email, string Token);
+public sealed partial record AccountEmailVerificationConfirm(string Email, string Token);
 
 /// <summary>Compatibility alias for existing client code.</summary>
-public sealed record AccountSessionResponse(
+public sealed partial record AccountSessionResponse(
     AccountUser User,
     int FormatVersion,
     int MinimumClientFormatVersion,
@@ -38,7 +35,7 @@ public sealed record AccountSessionResponse(
 /// The user identity returned by create, login, refresh, and profile requests,
 /// plus every immutable protocol constraint available without sync storage.
 /// </summary>
-public sealed record AccountSessionInfo(
+public sealed partial record AccountSessionInfo(
     AccountUser User,
     int FormatVersion,
     int MinimumClientFormatVersion,
@@ -52,7 +49,7 @@ public sealed record AccountSessionInfo(
 /// <summary>
 /// Account lifecycle state, every constraint, snapshot, and receipt.
 /// </summary>
-public sealed record AccountStatus(
+public sealed partial record AccountStatus(
     AccountUser User,
     AccountMembership? Membership,
     int FormatVersion,
@@ -80,81 +77,78 @@ public sealed record AccountStatus(
     int PendingChangeCount,
     IReadOnlyList<string>? AssignedChangeIds = null);
 
-public sealed record AccountApiError(string Code, string Message);
+public sealed partial record AccountApiError(string Code, string Message);
 
-public sealed record AccountSyncObjectMetadata(
+public sealed partial record AccountSyncObjectMetadata(
     string ObjectId,
     string Kind,
     string StoredSha256,
     ulong StoredByteLength,
     DateTimeOffset? ExpiresAt);
 
-public sealed record SyncUploadRequest(string Sha256, ulong ByteLength);
+public sealed partial record SyncUploadRequest
+{
+    public string Sha256 { get; init; } = "";
+    public ulong ByteLength { get; init; }
+}
 
-public sealed record SyncUploadGrant(string Sha256, ulong ByteLength, string UploadUrl, DateTimeOffset ExpiresAt);
+public sealed partial record SyncUploadGrant
+{
+    public string Sha256 { get; init; } = "";
+    public ulong ByteLength { get; init; }
+    public string UploadUrl { get; init; } = "";
+}
 
-public sealed record SyncDownloadRequest(string ObjectId);
+public sealed partial record SyncDownloadRequest
+{
+    public string ObjectId { get; init; } = "";
+}
 
-public sealed record SyncDownloadGrant(string ObjectId, string Sha256, ulong ByteLength, string DownloadUrl, DateTimeOffset ExpiresAt);
+public sealed partial record SyncDownloadGrant
+{
+    public string ObjectId { get; init; } = "";
+    public string Sha256 { get; init; } = "";
+    public ulong ByteLength { get; init; }
+    public string DownloadUrl { get; init; } = "";
+}
 
-public sealed record AccountMembership(
-    bool Active,
-    string Plan,
-    DateTimeOffset? StartsAt,
-    DateTimeOffset? EndsAt,
-    int DeviceLimit,
-    int PendingChangeCount);
+public sealed partial record AccountMembership
+{
+    public bool Active { get; init; }
+    public string Plan { get; init; } = "";
+    public DateTimeOffset? StartsAt { get; init; }
+    public DateTimeOffset? EndsAt { get; init; }
+    public int PendingChangeCount { get; init; }
+}
 
-public sealed record AccountDevice(
-    Guid Id,
-    string Label,
-    string Status,
-    bool CurrentUploader,
-    DateTimeOffset LastSeenAt);
+public sealed partial record AccountDevice
+{
+    public string Label { get; init; } = "";
+    public bool CurrentUploader { get; init; }
+}
 
-public sealed record DeviceFeatureStatus(bool Owner, bool CanUpload);
+public sealed partial record DeviceFeatureStatus
+{
+    public bool Owner { get; init; }
+    public bool CanUpload { get; init; }
+}
 
-public sealed record DeviceEnrollmentRequest(string Label);
+public sealed partial record DeviceEnrollmentRequest
+{
+    public string Label { get; init; } = "";
+}
 
-public sealed record MembershipProduct(string Id, string Name, string Kind, int PriceMinor, string Currency, int DurationDays, long Bytes);
+public sealed partial record PurchaseOrder
+{
+    public string Kind { get; init; } = "";
+    public string State { get; init; } = "";
+    public DateTimeOffset? FulfilledAt { get; init; }
+}
 
-public sealed record PurchaseRequest(string ProductId);
-
-public sealed record PurchaseOrder(
-    Guid Id, Guid AccountId, string ProductId, string ProductName, string Kind, int PriceMinor, string Currency, int DurationDays, long Bytes, string State, DateTimeOffset CreatedAt, DateTimeOffset ExpiresAt, DateTimeOffset? FulfilledAt);
-
-public sealed record FeedbackReceipt(Guid Id);
-
-public sealed record FeedbackItem(
-    Guid Id, string Category, string Subject, string BodyMarkdown, string SubmittedUtc);
-
-[JsonSourceGenerationOptions(PropertyNamingPolicy = JsonKnownNamingPolicy.CamelCase, PropertyNameCaseInsensitive = true)]
-[JsonSerializable(typeof(AccountCredentials))]
-[JsonSerializable(typeof(AccountUser))]
-[JsonSerializable(typeof(AccountProfileUpdate))]
-[JsonSerializable(typeof(AccountPasswordChange))]
-[JsonSerializable(typeof(AccountClosureRequest))]
-[JsonSerializable(typeof(AccountPasswordResetRequest))]
-[JsonSerializable(typeof(AccountPasswordResetConfirm))]
-[JsonSerializable(typeof(AccountEmailVerificationConfirm))]
-[JsonSerializable(typeof(AccountSessionResponse))]
-[JsonSerializable(typeof(AccountSessionInfo))]
-[JsonSerializable(typeof(AccountStatus))]
-[JsonSerializable(typeof(AccountApiError))]
-[JsonSerializable(typeof(AccountSyncObjectMetadata[]))]
-[JsonSerializable(typeof(SyncUploadRequest))]
-[JsonSerializable(typeof(SyncUploadGrant))]
-[JsonSerializable(typeof(SyncDownloadRequest))]
-[JsonSerializable(typeof(SyncDownloadGrant))]
-[JsonSerializable(typeof(AccountMembership))]
-[JsonSerializable(typeof(AccountDevice[]))]
-[JsonSerializable(typeof(DeviceFeatureStatus))]
-[JsonSerializable(typeof(DeviceEnrollmentRequest))]
-[JsonSerializable(typeof(MembershipProduct[]))]
-[JsonSerializable(typeof(PurchaseRequest))]
-[JsonSerializable(typeof(PurchaseOrder))]
-[JsonSerializable(typeof(PurchaseOrder[]))]
-[JsonSerializable(typeof(FeedbackReceipt))]
-[JsonSerializable(typeof(FeedbackItem))]
-[JsonSerializable(typeof(FeedbackItem[]))]
-public partial class AccountJsonContext : JsonSerializerContext;
+public sealed partial record FeedbackItem
+{
+    public string Category { get; init; } = "";
+    public string Subject { get; init; } = "";
+    public string BodyMarkdown { get; init; } = "";
+    public string SubmittedUtc { get; init; } = "";
+}

@@ -12,15 +12,22 @@ namespace Prilerex.Core;
 /// The app remains useful without an account; these types support explicit
 /// login, encrypted-sync authorization, and entitlement checks when present.
 /// </summary>
-public sealed record AccountCredentials(string Username, string Password)
+public sealed partial record AccountCredentials
 {
     // Plaintext email is stored so the server can send verification and
     // password reset codes and perform the uniqueness check at signup.
     public string? Email { get; init; }
 }
 
-public sealed record AccountUser(Guid Id, string Email, string Username, DateTimeOffset CreatedUtc, bool AdminFeedback = false, bool AdminApi = false, bool AdminSync = false, bool AdminDataManager = false, DateTimeOffset? EmailVerifiedUtc = null)
+public sealed partial record AccountUser
 {
+    public DateTimeOffset CreatedUtc { get; init; }
+    public bool AdminFeedback { get; init; }
+    public bool AdminApi { get; init; }
+    public bool AdminSync { get; init; }
+    public bool AdminDataManager { get; init; }
+    public DateTimeOffset? EmailVerifiedUtc { get; init; }
+
     // The client signs a unique admin check-in ticket with its Ed25519 key;
     // the server later validates the device against this pinned public key.
     public AccountProfileUpdate? RegisterPublicKey { get; init; }
@@ -28,44 +35,73 @@ public sealed record AccountUser(Guid Id, string Email, string Username, DateTim
     public bool HasAnyAdminRole => AdminFeedback || AdminApi || AdminSync || AdminDataManager;
 }
 
-public sealed record AccountProfileUpdate(string? NewUsername, string? NewPassword);
-
-public sealed record AccountPasswordChange(string? NewUsername, string? NewPassword);
-
-public sealed record AccountClosureRequest(string Status);
-
-public sealed record AccountPasswordResetRequest(string Email);
-
-public sealed record AccountPasswordResetConfirm(string Email, string Code, string NewPassword);
-
-public sealed record AccountEmailVerificationConfirm(string Email, string Code);
-
-public sealed record AccountSessionResponse(AccountUser User);
-
-public sealed record AccountStatus(
-    bool LoggedIn,
-    Guid? UserId,
-    string? Username,
-    string? Email,
-    int RevocationEpoch,
-    AccountMembership? Membership,
-    DateTimeOffset? EmailVerifiedUtc = null);
-
-public sealed record AccountApiError(string Error);
-
-public sealed record AccountSyncObjectMetadata(string ObjectId, string Checksum, long Size);
-public sealed record SyncUploadRequest(string ObjectId, string Checksum, long Size);
-public sealed record SyncUploadGrant(string Token, string UploadUrl);
-public sealed record SyncDownloadRequest(string ObjectId, string? Checksum, string Format);
-public sealed record SyncDownloadGrant(string Token, string DownloadUrl);
-
-public sealed record AccountMembership(
-    string Tier,
-    DateTimeOffset? ExpiresAtUtc,
-    long StorageQuotaBytes,
-    long StorageUsedBytes,
-    long RetentionBytes)
+public sealed partial record AccountProfileUpdate
 {
+    public string? NewUsername { get; init; }
+    public string? NewPassword { get; init; }
+}
+
+public sealed partial record AccountPasswordChange
+{
+    public string? NewUsername { get; init; }
+}
+
+public sealed partial record AccountClosureRequest
+{
+    public string Status { get; init; } = "";
+}
+
+public sealed partial record AccountStatus
+{
+    public bool LoggedIn { get; init; }
+    public Guid? UserId { get; init; }
+    public string? Username { get; init; }
+    public string? Email { get; init; }
+    public int RevocationEpoch { get; init; }
+    public DateTimeOffset? EmailVerifiedUtc { get; init; }
+}
+
+public sealed partial record AccountApiError
+{
+    public string Error { get; init; } = "";
+}
+
+public sealed partial record AccountSyncObjectMetadata
+{
+    public string Checksum { get; init; } = "";
+    public long Size { get; init; }
+}
+
+public sealed partial record SyncUploadRequest
+{
+    public string ObjectId { get; init; } = "";
+    public string Checksum { get; init; } = "";
+    public long Size { get; init; }
+}
+
+public sealed partial record SyncUploadGrant
+{
+    public string Token { get; init; } = "";
+}
+
+public sealed partial record SyncDownloadRequest
+{
+    public string? Checksum { get; init; }
+    public string Format { get; init; } = "";
+}
+
+public sealed partial record SyncDownloadGrant
+{
+    public string Token { get; init; } = "";
+}
+
+public sealed partial record AccountMembership
+{
+    public DateTimeOffset? ExpiresAtUtc { get; init; }
+    public long StorageQuotaBytes { get; init; }
+    public long StorageUsedBytes { get; init; }
+    public long RetentionBytes { get; init; }
+
     public DateTimeOffset? MemberUntilUtc => Tier == MembershipTiers.Free ? null : ExpiresAtUtc;
 }
 
@@ -74,7 +110,7 @@ public sealed record AccountMembership(
 /// keys stay on the device; the server receives only the public key and a
 /// signed ticket identifier.
 /// </summary>
-public sealed record AccountDevice(
+public sealed partial record AccountDevice(
     Guid Id,
     string Name,
     string PublicKey,
@@ -89,7 +125,7 @@ public sealed record AccountDevice(
     public bool ScopedSync => (ScopedMask & DeviceRoleScopes.Sync) != 0;
 }
 
-public sealed record DeviceFeatureStatus(
+public sealed partial record DeviceFeatureStatus(
     bool Authorized,
     string Reason,
     Guid? AccountId,
@@ -100,7 +136,7 @@ public sealed record DeviceFeatureStatus(
     int RevocationEpoch = 0,
     AccountMembership? Membership = null);
 
-public sealed record DeviceEnrollmentRequest(
+public sealed partial record DeviceEnrollmentRequest(
     string DeviceName,
     string DevicePublicKey,
     int ScopedMask,
@@ -109,7 +145,7 @@ public sealed record DeviceEnrollmentRequest(
     string? Platform = null,
     string? AppVersion = null);
 
-public sealed record MembershipProduct(
+public sealed partial record MembershipProduct(
     string Id,
     string Name,
     string Kind,
@@ -119,8 +155,8 @@ public sealed record MembershipProduct(
     long Bytes,
     string Description);
 
-public sealed record PurchaseRequest(string ProductId, string? DeviceId);
-public sealed record PurchaseOrder(
+public sealed partial record PurchaseRequest(string ProductId, string? DeviceId);
+public sealed partial record PurchaseOrder(
     Guid Id,
     Guid AccountId,
     string ProductId,
@@ -140,9 +176,9 @@ public sealed record PurchaseOrder(
 /// GUID so the same item can be staged offline and uploaded once, with
 /// repeat uploads idempotent on (device_id, id).
 /// </summary>
-public sealed record FeedbackReceipt(Guid Id, DateTimeOffset ReceivedUtc);
+public sealed partial record FeedbackReceipt(Guid Id, DateTimeOffset ReceivedUtc);
 
-public sealed record FeedbackItem(
+public sealed partial record FeedbackItem(
     Guid Id,
     string Type,
     string Message,
@@ -199,37 +235,4 @@ public static class AccountPasswordRules
 public static class MembershipTiers
 {
     public const string Free = "free";
-}
-
-[JsonSourceGenerationOptions(PropertyNamingPolicy = JsonKnownNamingPolicy.CamelCase, PropertyNameCaseInsensitive = true)]
-[JsonSerializable(typeof(AccountCredentials))]
-[JsonSerializable(typeof(AccountUser))]
-[JsonSerializable(typeof(AccountProfileUpdate))]
-[JsonSerializable(typeof(AccountPasswordChange))]
-[JsonSerializable(typeof(AccountClosureRequest))]
-[JsonSerializable(typeof(AccountPasswordResetRequest))]
-[JsonSerializable(typeof(AccountPasswordResetConfirm))]
-[JsonSerializable(typeof(AccountEmailVerificationConfirm))]
-[JsonSerializable(typeof(AccountSessionResponse))]
-[JsonSerializable(typeof(AccountSessionInfo))]
-[JsonSerializable(typeof(AccountStatus))]
-[JsonSerializable(typeof(AccountApiError))]
-[JsonSerializable(typeof(AccountSyncObjectMetadata[]))]
-[JsonSerializable(typeof(SyncUploadRequest))]
-[JsonSerializable(typeof(SyncUploadGrant))]
-[JsonSerializable(typeof(SyncDownloadRequest))]
-[JsonSerializable(typeof(SyncDownloadGrant))]
-[JsonSerializable(typeof(AccountMembership))]
-[JsonSerializable(typeof(AccountDevice[]))]
-[JsonSerializable(typeof(DeviceFeatureStatus))]
-[JsonSerializable(typeof(DeviceEnrollmentRequest))]
-[JsonSerializable(typeof(MembershipProduct[]))]
-[JsonSerializable(typeof(PurchaseRequest))]
-[JsonSerializable(typeof(PurchaseOrder))]
-[JsonSerializable(typeof(PurchaseOrder[]))]
-[JsonSerializable(typeof(FeedbackReceipt))]
-[JsonSerializable(typeof(FeedbackItem))]
-[JsonSerializable(typeof(FeedbackItem[]))]
-public partial class AccountJsonContext : JsonSerializerContext
-{
 }

@@ -1,11 +1,23 @@
 namespace Prilerex.Core;
 
-public sealed record AccountSyncObjectMetadata(string Key, DateTimeOffset LastModified);
+public sealed partial record AccountSyncObjectMetadata
+{
+    public string Key { get; init; } = "";
+    public DateTimeOffset LastModified { get; init; }
+}
 
-public sealed record SyncUploadRequest(string Key, DateTimeOffset LastModified);
+public sealed partial record SyncUploadRequest
+{
+    public DateTimeOffset LastModified { get; init; }
+}
 
-public sealed record SyncUploadGrant(string Key, string Url, DateTimeOffset LastModified);
+public sealed partial record SyncUploadGrant
+{
+    public string Key { get; init; } = "";
+    public DateTimeOffset LastModified { get; init; }
+}
 
-public sealed record SyncDownloadRequest(string Key);
-
-public sealed record SyncDownloadGrant(string Key, string Url);
+public sealed partial record SyncDownloadGrant
+{
+    public string Key { get; init; } = "";
+}

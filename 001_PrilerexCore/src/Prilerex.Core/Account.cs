@@ -3,44 +3,14 @@ using System.Text.Json.Serialization;
 
 namespace Prilerex.Core;
 
-[JsonSourceGenerationOptions(PropertyNamingPolicy = JsonKnownNamingPolicy.CamelCase, PropertyNameCaseInsensitive = true)]
-[JsonSerializable(typeof(AccountCredentials))]
-[JsonSerializable(typeof(AccountUser))]
-[JsonSerializable(typeof(AccountProfileUpdate))]
-[JsonSerializable(typeof(AccountPasswordChange))]
-[JsonSerializable(typeof(AccountClosureRequest))]
-[JsonSerializable(typeof(AccountPasswordResetRequest))]
-[JsonSerializable(typeof(AccountPasswordResetConfirm))]
-[JsonSerializable(typeof(AccountEmailVerificationConfirm))]
-[JsonSerializable(typeof(AccountSessionResponse))]
-[JsonSerializable(typeof(AccountSessionInfo))]
-[JsonSerializable(typeof(AccountStatus))]
-[JsonSerializable(typeof(AccountApiError))]
-[JsonSerializable(typeof(AccountSyncObjectMetadata[]))]
-[JsonSerializable(typeof(SyncUploadRequest))]
-[JsonSerializable(typeof(SyncUploadGrant))]
-[JsonSerializable(typeof(SyncDownloadRequest))]
-[JsonSerializable(typeof(SyncDownloadGrant))]
-[JsonSerializable(typeof(AccountMembership))]
-[JsonSerializable(typeof(AccountDevice[]))]
-[JsonSerializable(typeof(DeviceFeatureStatus))]
-[JsonSerializable(typeof(DeviceEnrollmentRequest))]
-[JsonSerializable(typeof(MembershipProduct[]))]
-[JsonSerializable(typeof(PurchaseRequest))]
-[JsonSerializable(typeof(PurchaseOrder))]
-[JsonSerializable(typeof(PurchaseOrder[]))]
-[JsonSerializable(typeof(FeedbackReceipt))]
-[JsonSerializable(typeof(FeedbackItem))]
-[JsonSerializable(typeof(FeedbackItem[]))]
-public partial class AccountJsonContext : JsonSerializerContext;
-
 public enum AccountRegion
 {
     China,
     International,
 }
 
-public sealed record AccountCredentials(
+/// <summary>Self-service credentials. No diagnostic or case data is included.</summary>
+public sealed partial record AccountCredentials(
     string Username,
     string Password,
     string? TotpCode = null,
@@ -51,80 +21,68 @@ public sealed record AccountCredentials(
     AccountRegion Region = AccountRegion.China
 );
 
-public sealed record AccountUser(
-    Guid Id,
-    string Username,
-    string Email,
-    bool EmailVerified
-);
-
-public sealed record AccountProfileUpdate(
+/// <summary>Profile mutation (email and/or password) for the signed-in account.</summary>
+public sealed partial record AccountProfileUpdate(
     string? Email = null,
     string? DisplayName = null,
     DateTimeOffset? Birthday = null,
     bool ClearEmail = false
 );
 
-public sealed record AccountPasswordChange(string CurrentPassword, string NewPassword);
-
-public sealed record AccountClosureRequest(string Password, string? TotpCode = null);
-
-public sealed record AccountPasswordResetRequest(string Email);
-
-public sealed record AccountPasswordResetConfirm(string Token, string NewPassword);
-
-public sealed record AccountEmailVerificationConfirm(string Token);
-
-public sealed record AccountSessionResponse(
-    string Token,
-    AccountUser User,
-    DateTimeOffset ExpiresAt
-);
-
-public sealed record AccountSessionInfo(
-    int Id,
-    string Platform,
-    string TerminalId,
-    DateTimeOffset CreatedAt,
-    DateTimeOffset LastAccessedAt
-);
-
-public sealed record AccountApiError(string Id, string Error);
-
-public sealed record AccountStatus(
-    string ServerUrl,
-    AccountUser? User,
-    DateTimeOffset? ExpiresAt,
-    AccountRegion Region = AccountRegion.China,
-    bool RequiresDataRestart = false
-)
+public sealed partial record AccountClosureRequest
 {
+    public string Password { get; init; } = "";
+    public string? TotpCode { get; init; }
+}
+
+public sealed partial record AccountSessionInfo
+{
+    public int Id { get; init; }
+    public string Platform { get; init; } = "";
+    public string TerminalId { get; init; } = "";
+    public DateTimeOffset CreatedAt { get; init; }
+    public DateTimeOffset LastAccessedAt { get; init; }
+}
+
+public sealed partial record AccountApiError
+{
+    public string Id { get; init; } = "";
+}
+
+public sealed partial record AccountStatus
+{
+    public string ServerUrl { get; init; } = "";
+    public DateTimeOffset? ExpiresAt { get; init; }
+    public AccountRegion Region { get; init; } = AccountRegion.China;
+    public bool RequiresDataRestart { get; init; }
+
     public bool IsLoggedIn => User != null;
 }
 
-public sealed record AccountMembership(
-    Guid AccountId,
-    string Status,
-    string? ProductName,
-    long? CurrentPeriodEndUnixTime
-);
+public sealed partial record AccountMembership
+{
+    public string Status { get; init; } = "";
+    public string? ProductName { get; init; }
+    public long? CurrentPeriodEndUnixTime { get; init; }
+}
 
-public sealed record AccountDevice(
-    Guid Id,
-    string TerminalId,
-    string? TerminalName,
-    string Platform,
-    DateTimeOffset FirstSeenAt,
-    DateTimeOffset LastSeenAt,
-    DateTimeOffset? RevokedAt
-);
+public sealed partial record AccountDevice
+{
+    public string TerminalId { get; init; } = "";
+    public string? TerminalName { get; init; }
+    public DateTimeOffset FirstSeenAt { get; init; }
+    public DateTimeOffset LastSeenAt { get; init; }
+    public DateTimeOffset? RevokedAt { get; init; }
+}
 
-public sealed record DeviceFeatureStatus(
-    Guid AccountId,
-    string TerminalId,
-    string FeatureCode,
-    bool Allowed,
-    string? Reason
-);
+public sealed partial record DeviceFeatureStatus
+{
+    public string TerminalId { get; init; } = "";
+    public string FeatureCode { get; init; } = "";
+}
 
-public sealed record DeviceEnrollmentRequest(string TerminalId, string? TerminalName);
+public sealed partial record DeviceEnrollmentRequest
+{
+    public string TerminalId { get; init; } = "";
+    public string? TerminalName { get; init; }
+}

@@ -2,67 +2,30 @@ using System.ComponentModel.DataAnnotations;
 
 namespace Prilerex.Core
 {
-    public enum AccountRegion
+    public sealed partial record AccountSessionInfo
     {
-        Global,
-        China,
-    }
-
-    public sealed record AccountSessionInfo(
-        AccountUser User,
-        DateTimeOffset ExpiresAt,
-        AccountRegion Region = AccountRegion.China
-    );
-
-    public sealed class AccountSessionResponse
-    {
-        public AccountRegion Region { get; init; } = AccountRegion.China;
-
-        public AccountUser User { get; init; } = new();
-
-        public string Token { get; init; } = "";
-
         public DateTimeOffset ExpiresAt { get; init; }
-    }
-
-    public sealed class AccountStatus
-    {
-        public AccountStatus(
-            string displayName,
-            AccountUser user,
-            DateTimeOffset? closureScheduledFor,
-            AccountRegion region = AccountRegion.China,
-            bool isSessionUser = true
-        )
-        {
-            DisplayName = displayName;
-            Region = region;
-            User = user;
-            ClosureScheduledFor = closureScheduledFor;
-            IsSessionUser = isSessionUser;
-        }
 
         public AccountRegion Region { get; init; } = AccountRegion.China;
+    }
 
-        public string DisplayName { get; init; }
+    public sealed partial record AccountStatus
+    {
+        public string DisplayName { get; init; } = "";
 
-        public AccountUser User { get; init; }
-
-        public bool IsSessionUser { get; init; }
+        public bool IsSessionUser { get; init; } = true;
 
         public DateTimeOffset? ClosureScheduledFor { get; init; }
 
         public bool IsClosurePending => ClosureScheduledFor != null;
     }
 
-    public sealed class AccountApiError
+    public sealed partial record AccountApiError
     {
-        public string Error { get; init; } = "";
-
         public bool RawCreation { get; init; }
     }
 
-    public sealed class AccountSyncObjectMetadata
+    public sealed partial record AccountSyncObjectMetadata
     {
         public string LocalPath { get; init; } = "";
 
@@ -73,7 +36,7 @@ namespace Prilerex.Core
         public string ObjectHash { get; init; } = "";
     }
 
-    public sealed class SyncUploadRequest
+    public sealed partial record SyncUploadRequest
     {
         public string? ProjectName { get; init; }
 
@@ -84,24 +47,24 @@ namespace Prilerex.Core
         public IReadOnlyList<AccountSyncObjectMetadata> Objects { get; init; } = [];
     }
 
-    public sealed class SyncUploadGrant
+    public sealed partial record SyncUploadGrant
     {
         public long? StoredSizeInBytes { get; init; }
     }
 
-    public sealed class SyncDownloadRequest
+    public sealed partial record SyncDownloadRequest
     {
         public string? ProjectName { get; init; }
 
         public IReadOnlyList<AccountSyncObjectMetadata> Objects { get; init; } = [];
     }
 
-    public sealed class SyncDownloadGrant
+    public sealed partial record SyncDownloadGrant
     {
         public long? StoredSizeInBytes { get; init; }
     }
 
-    public sealed class AccountMembership
+    public sealed partial record AccountMembership
     {
         public string Kind { get; init; } = "none";
 
@@ -110,12 +73,8 @@ namespace Prilerex.Core
         public bool IsEntitled { get; init; }
     }
 
-    public sealed class AccountDevice
+    public sealed partial record AccountDevice
     {
-        public string Id { get; init; } = "";
-
-        public string Name { get; init; } = "";
-
         public string Kind { get; init; } = "";
 
         public string Status { get; init; } = "";
@@ -125,7 +84,7 @@ namespace Prilerex.Core
         public bool IsCurrent { get; init; }
     }
 
-    public sealed class DeviceFeatureStatus
+    public sealed partial record DeviceFeatureStatus
     {
         public string Feature { get; init; } = "";
 
@@ -136,45 +95,31 @@ namespace Prilerex.Core
         public bool Allowed { get; init; }
     }
 
-    public sealed class DeviceEnrollmentRequest
+    public sealed partial record DeviceEnrollmentRequest
     {
         public string Name { get; init; } = "";
 
         public string Surface { get; init; } = "";
     }
 
-    public sealed class MembershipProduct
+    public sealed partial record MembershipProduct
     {
-        public string Id { get; init; } = "";
-
         public string Label { get; init; } = "";
-
-        public string Kind { get; init; } = "";
 
         public string Interval { get; init; } = "";
 
         public long PriceInCents { get; init; }
 
-        public string Currency { get; init; } = "";
-
         public bool IsPurchasable { get; init; }
     }
 
-    public sealed class PurchaseRequest
+    public sealed partial record PurchaseRequest
     {
-        public string ProductId { get; init; } = "";
-
         public string ReturnUrl { get; init; } = "";
     }
 
-    public sealed class PurchaseOrder
+    public sealed partial record PurchaseOrder
     {
-        public string Id { get; init; } = "";
-
-        public string ProductId { get; init; } = "";
-
-        public string Status { get; init; } = "";
-
         public string CheckoutUrl { get; init; } = "";
 
         public DateTimeOffset CreatedAt { get; init; }
@@ -182,19 +127,15 @@ namespace Prilerex.Core
         public DateTimeOffset? ExpiresAt { get; init; }
     }
 
-    public sealed class FeedbackReceipt
+    public sealed partial record FeedbackReceipt
     {
-        public Guid Id { get; init; }
-
         public string Status { get; init; } = "";
 
         public DateTimeOffset ReceivedAt { get; init; }
     }
 
-    public sealed class FeedbackItem
+    public sealed partial record FeedbackItem
     {
-        public Guid Id { get; init; }
-
         public string Body { get; init; } = "";
 
         public int CreatedReleaseCode { get; init; }
@@ -215,38 +156,4 @@ namespace Prilerex.Core
 
         public DateTimeOffset ReceivedAt { get; init; }
     }
-
-    [System.Text.Json.Serialization.JsonSourceGenerationOptions(
-        PropertyNamingPolicy = System.Text.Json.Serialization.JsonKnownNamingPolicy.CamelCase,
-        PropertyNameCaseInsensitive = true
-    )]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountCredentials))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountUser))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountProfileUpdate))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountPasswordChange))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountClosureRequest))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountPasswordResetRequest))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountPasswordResetConfirm))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountEmailVerificationConfirm))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountSessionResponse))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountSessionInfo))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountStatus))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountApiError))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountSyncObjectMetadata[]))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(SyncUploadRequest))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(SyncUploadGrant))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(SyncDownloadRequest))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(SyncDownloadGrant))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountMembership))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(AccountDevice[]))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(DeviceFeatureStatus))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(DeviceEnrollmentRequest))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(MembershipProduct[]))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(PurchaseRequest))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(PurchaseOrder))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(PurchaseOrder[]))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(FeedbackReceipt))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(FeedbackItem))]
-    [System.Text.Json.Serialization.JsonSerializable(typeof(FeedbackItem[]))]
-    public partial class AccountJsonContext : System.Text.Json.Serialization.JsonSerializerContext;
 }

@@ -4,33 +4,14 @@ using System.Text.Json.Serialization;
 
 namespace Prilerex.Core;
 
-public sealed record AccountUser(
+public sealed partial record AccountUser(
     Guid Id,
     string Username,
     string? Email = null,
     bool EmailVerified = false);
 
-public sealed record AccountSessionInfo(
-    AccountUser User,
-    DateTimeOffset ExpiresAt,
-    AccountRegion Region = AccountRegion.China);
-
-public sealed record AccountStatus(
-    string ServerUrl,
-    AccountUser? User,
-    DateTimeOffset? ExpiresAt,
-    AccountRegion Region = AccountRegion.China,
-    bool RequiresDataRestart = false)
+public sealed partial record AccountCredentials
 {
-    public bool IsLoggedIn => User is not null;
-}
-
-public sealed class AccountCredentials
-{
-    public string Username { get; init; } = "";
-    public string Password { get; init; } = "";
-    public AccountRegion Region { get; init; } = AccountRegion.China;
-    public string? Email { get; init; }
     [JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
     public string? ConfirmPassword { get; init; }
     public string DeviceName { get; init; } = "";
@@ -38,48 +19,37 @@ public sealed class AccountCredentials
     public string Platform { get; init; } = "";
 }
 
-public sealed class AccountProfileUpdate
+public sealed partial record AccountProfileUpdate
 {
     public string Username { get; init; } = "";
     public string CurrentPassword { get; init; } = "";
 }
 
-public sealed class AccountPasswordChange
+public sealed partial record AccountClosureRequest
 {
-    public string CurrentPassword { get; init; } = "";
-    public string NewPassword { get; init; } = "";
-}
-
-public sealed class AccountClosureRequest
-{
-    public string CurrentPassword { get; init; } = "";
     public string Confirmation { get; init; } = "";
 }
 
-public sealed class AccountPasswordResetRequest
+public sealed partial record AccountPasswordResetRequest
 {
     public string Username { get; init; } = "";
 }
 
-public sealed class AccountPasswordResetConfirm
+public sealed partial record AccountPasswordResetConfirm
 {
     public string Username { get; init; } = "";
     public string Code { get; init; } = "";
-    public string NewPassword { get; init; } = "";
     public string ConfirmPassword { get; init; } = "";
 }
 
-public sealed class AccountEmailVerificationConfirm
+public sealed partial record AccountEmailVerificationConfirm
 {
     public string Code { get; init; } = "";
 }
 
-public sealed class AccountSessionResponse
+public sealed partial record AccountSessionResponse
 {
-    public AccountUser User { get; init; } = new(Guid.Empty, "");
     public DateTimeOffset ExpiresAt { get; init; }
     public AccountRegion Region { get; init; }
     public string Token { get; init; } = "";
 }
-
-public sealed record AccountApiError(string Message);

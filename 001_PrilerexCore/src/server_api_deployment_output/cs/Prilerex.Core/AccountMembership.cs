@@ -3,7 +3,7 @@ using System.Text.Json.Serialization;
 
 namespace Prilerex.Core;
 
-public sealed record AccountMembership(
+public sealed partial record AccountMembership(
     Guid AccountId,
     AccountRegion Region,
     string Tier,
