@@ -9,6 +9,13 @@ public enum KindleAnnotationSyncStage
     Complete
 }
 
+public enum KindleClippingType
+{
+    Highlight,
+    Note,
+    Bookmark
+}
+
 public sealed record KindleAnnotationSyncProgress(
     KindleAnnotationSyncStage Stage,
     long Completed = 0,

@@ -4,6 +4,12 @@ using System.Linq;
 
 namespace Prilerex.Core
 {
+	public enum LibraryTrashItemKind
+	{
+		Book,
+		Format
+	}
+
 	public sealed record ImportBookConflict(string SourcePath, Book ExistingBook, string Title, string Authors, string Format);
 
 	public sealed record LibraryTrashItem(

@@ -3,6 +3,19 @@ using System.Collections.Generic;
 
 namespace Prilerex.Core;
 
+public enum TxtTextEncoding
+{
+    Auto,
+    Utf8,
+    Gb18030
+}
+
+public enum TxtHeadingRulePreset
+{
+    Auto,
+    Custom
+}
+
 public sealed record TxtImportRules
 {
     public TxtTextEncoding Encoding { get; init; }

@@ -9,7 +9,7 @@ namespace Prilerex.Core;
 /// <summary>
 /// Represents an <c>sync_uploads</c> request for an immutable encrypted sync object.
 /// </summary>
-public record SyncUploadRequest
+public sealed partial record SyncUploadRequest
 {
     /// <summary>
     /// Immutable Zora sync object key with the general format <c>v1/objects/{id}</c>.
@@ -60,7 +60,7 @@ public record SyncUploadRequest
     /// </summary>
     public SyncResourceReference CreateTarget()
     {
-        return new($"memberships/{SyncJsonCanonicalizer.SHA256Hex(Key)}/objects/{SyncJsonCanonicalizer.SHA256Hex(Length.ToString(CultureInfo.InvariantCulture))}");
+        return new($"memberships/{ZoraPasswordHasher.GetSha256Hex(Key)}/objects/{ZoraPasswordHasher.GetSha256Hex(Length.ToString(CultureInfo.InvariantCulture))}");
     }
 }
 
@@ -70,12 +70,12 @@ public record SyncUploadRequest
 /// <param name="UploadId">Server-issued upload attempt identifier.</param>
 /// <param name="Url">URL for the PUT-only upload.</param>
 /// <param name="ExpiresAt">Expiration time for the URL.</param>
-public record SyncUploadGrant(Guid UploadId, Uri Url, DateTimeOffset ExpiresAt);
+public sealed partial record SyncUploadGrant(Guid UploadId, Uri Url, DateTimeOffset ExpiresAt);
 
 /// <summary>
 /// Represents an <c>sync_downloads_requests</c> request for an existing immutable encrypted sync object.
 /// </summary>
-public record SyncDownloadRequest
+public sealed partial record SyncDownloadRequest
 {
     /// <summary>
     /// Immutable Zora sync object key with the general format <c>v1/objects/{id}</c>.
@@ -137,7 +137,7 @@ public record SyncDownloadRequest
     /// </summary>
     public SyncResourceReference CreateTarget()
     {
-        return new($"memberships/{SyncJsonCanonicalizer.SHA256Hex(Key)}/range/{GetCanonicalByteRange()}");
+        return new($"memberships/{ZoraPasswordHasher.GetSha256Hex(Key)}/range/{GetCanonicalByteRange()}");
     }
 
     private string GetCanonicalByteRange()
@@ -152,4 +152,10 @@ public record SyncDownloadRequest
 /// </summary>
 /// <param name="Url">URL for the GET-only download.</param>
 /// <param name="ExpiresAt">UTC expiration time for the URL.</param>
-public record SyncDownloadGrant(Uri Url, DateTimeOffset ExpiresAt);
+public sealed partial record SyncDownloadGrant(Uri Url, DateTimeOffset ExpiresAt);
+
+/// <summary>
+/// Represents the deterministic resource path that a sync request targets.
+/// </summary>
+/// <param name="Path">Resource path such as <c>memberships/{key hash}/objects/{length hash}</c>.</param>
+public record SyncResourceReference(string Path);
