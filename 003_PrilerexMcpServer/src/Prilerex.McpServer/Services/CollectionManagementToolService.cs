@@ -4,12 +4,6 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using Prilerex.Core.Enums;
-using Prilerex.Core.Interfaces;
-using Prilerex.Core.Models;
-using Prilerex.Infrastructure.Repositories;
-using Prilerex.McpServer.Mappers;
-using Prilerex.McpServer.ResponseModels;
 using ModelContextProtocol.Server;
 
 namespace Prilerex.McpServer;
