@@ -66,8 +66,8 @@ public class ReaderTests
     [Fact]
     public void ReadingMedal_unlocks_at_its_target()
     {
-        Assert.Equal((false, 0.25), (new ReadingMedal("初读", "读 4 本书", 1, 4, "📖").IsUnlocked, new ReadingMedal("初读", "读 4 本书", 1, 4, "📖").Fraction));
-        var reached = new ReadingMedal("书虫", "读 4 本书", 6, 4, "🐛");
-        Assert.Equal((true, 1.0), (reached.IsUnlocked, reached.Fraction));
+        var started = new ReadingMedal("书虫", "读 4 本书", 1, 4, "📖");
+        Assert.Equal((false, 0.25), (started.IsUnlocked, started.Fraction));
+        Assert.Equal((true, 1.0), ((started with { Value = 4 }).IsUnlocked, (started with { Value = 6 }).Fraction));
     }
 }
