@@ -323,7 +323,7 @@ file *LIBMTP_Get_Files_And_Folders(device *d, uint32_t storage_id, uint32_t pare
 		if (stat(path, &status) == 0) {
 			file *entry = LIBMTP_new_file_t();
 			entry->item_id = object_id(d, relative);
-			entry->parent_id = parent_id;
+			entry->parent_id = parent_id == ROOT_ID ? 0 : parent_id; /* MTP gives objects in the root parent 0 */
 			entry->storage_id = storage_id;
 			entry->filename = strdup(item->d_name);
 			entry->filetype = S_ISDIR(status.st_mode) ? FILETYPE_FOLDER : FILETYPE_UNKNOWN;
