@@ -139,13 +139,19 @@ public sealed class MtpDeviceSessionTests : IDisposable
         DeviceFile("documents/a.txt", "a");
         DeviceFile("documents/old/b.txt", "b");
         DeviceFile("documents/old/deeper/c.txt", "c");
+        DeviceFile("root.txt", "r");
         using var session = Open();
 
         session.Delete(session.Find("documents/a.txt")!);
         session.DeleteTree(session.Find("documents/old")!);
+        session.Delete(session.Find("root.txt")!);
+        var ensured = session.EnsureDirectory("documents/new");
+        Assert.Single(session.List("documents"));
+        session.DeleteTree(ensured);
 
         Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(_device, "documents")));
         Assert.Empty(session.List("documents"));
+        Assert.Null(session.Find("root.txt"));
     }
 
     [Fact]

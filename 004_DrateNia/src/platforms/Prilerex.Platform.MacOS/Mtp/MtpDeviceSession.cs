@@ -133,9 +133,11 @@ internal sealed class MtpDeviceSession : IDisposable
 		var segments = Split(relativeDirectory);
 		var storage = PrimaryStorage.Id;
 		var parent = uint.MaxValue;
+		var owner = 0u;
 		var path = string.Empty;
 		foreach (var segment in segments)
 		{
+			owner = parent;
 			var next = path.Length == 0 ? segment : $"{path}/{segment}";
 			var existing = Children(storage, parent, path).FirstOrDefault(entry => entry.IsFolder && entry.Name.Equals(segment, StringComparison.OrdinalIgnoreCase));
 			if (existing is not null)
@@ -154,7 +156,7 @@ internal sealed class MtpDeviceSession : IDisposable
 		return new MtpEntry
 		{
 			ItemId = parent,
-			ParentId = 0,
+			ParentId = owner,
 			StorageId = storage,
 			Name = segments.Length == 0 ? string.Empty : segments[^1],
 			RelativePath = Normalize(relativeDirectory),
@@ -378,7 +380,7 @@ internal sealed class MtpDeviceSession : IDisposable
 		return entries;
 	}
 
-	private void Invalidate(uint storageId, uint parentId) => _children.Remove((storageId, parentId));
+	private void Invalidate(uint storageId, uint parentId) => _children.Remove((storageId, parentId == 0 ? uint.MaxValue : parentId));
 
 	private void Throw(string message)
 	{
