@@ -158,6 +158,7 @@ public sealed class MtpDeviceSessionTests : IDisposable
     public void A_failing_call_raises_IOException_with_the_error_stack()
     {
         DeviceFile("gone.txt", "gone");
+        DeviceFile("documents/a.txt", "a");
         using var session = Open();
         var entry = session.Find("gone.txt")!;
         File.Delete(Path.Combine(_device, "gone.txt"));
@@ -167,5 +168,10 @@ public sealed class MtpDeviceSessionTests : IDisposable
         Assert.StartsWith("无法从设备读取 gone.txt (", failure.Message);
         Assert.Contains("No such file or directory", failure.Message);
         Assert.Contains("无法删除设备文件 gone.txt (", Assert.Throws<IOException>(() => session.Delete(entry)).Message);
+
+        Directory.Delete(Path.Combine(_device, "documents"), true);
+        Assert.Contains("无法读取设备文件夹 documents (", Assert.Throws<IOException>(() => session.List("documents")).Message);
+        DeviceFile("documents/a.txt", "a");
+        Assert.NotNull(session.Find("documents/a.txt"));
     }
 }

@@ -343,7 +343,10 @@ internal sealed class MtpDeviceSession : IDisposable
 	{
 		if (_children.TryGetValue((storageId, parentId), out var cached))
 			return cached;
+		ClearErrors();
 		var head = LibMtp.LIBMTP_Get_Files_And_Folders(_device, storageId, parentId);
+		if (head == IntPtr.Zero && LibMtp.ReadErrorStack(_device).Count > 0)
+			Throw($"无法读取设备文件夹 {relativeParentPath}");
 		var entries = new List<MtpEntry>();
 		try
 		{
